@@ -54,8 +54,8 @@ namespace PortretUnlocker2 {
             oraCommand.Parameters.Add("NAME", userToUnlock.ToUpper());
             object passHash = oraCommand.ExecuteScalar();
             oraCommand.Parameters.Clear();
-            // A missing row and a NULL PASSWORD column both come back as null here.
-            return (string) passHash;
+            // A missing row gives null and a NULL PASSWORD column DBNull; both come back as null here.
+            return passHash as string;
         }
 
         private static void alterUser(OracleCommand oraCommand, string userToUnlock, string passHash) {
