@@ -48,9 +48,8 @@ namespace PortretUnlocker2 {
                 Password = adminPass,
                 DBAPrivilege = "SYSDBA"
             };
-            string connStr = dbConnStrBuilder.ConnectionString;
 
-            return connStr;
+            return dbConnStrBuilder.ConnectionString;
         }
 
         /// <summary>

@@ -33,8 +33,7 @@ namespace PortretUnlocker2 {
             file.FileName = "logfile.txt";
             file.AutoFlush = true;
             file.Encoding = Encoding.UTF8;
-            LoggingRule fileRule = new LoggingRule("*", LogLevel.Warn, file);
-            config.LoggingRules.Add(fileRule);
+            config.LoggingRules.Add(new LoggingRule("*", LogLevel.Warn, file));
             LogManager.Configuration = config;
         }
     }

@@ -57,8 +57,7 @@ namespace PortretUnlocker2 {
                     // The newest file, by highest FILE_ID, is the one the next file name is
                     // derived from.
                     string tableSpaceLastFilePath = fetchTableSpaceLastFilePath(oraCommand, tableSpaceName);
-                    string newTableSpaceFilePath = extendTableSpace(oraCommand, tableSpaceName, tableSpaceLastFilePath);
-                    return newTableSpaceFilePath;
+                    return extendTableSpace(oraCommand, tableSpaceName, tableSpaceLastFilePath);
                 }
             }
         }
@@ -111,8 +110,7 @@ namespace PortretUnlocker2 {
             string tsNumberText = tableSpaceLastFilePath.Substring(idxStart, idxEnd - idxStart);
             // Throws if that text is not a number, for example when the file name does not end in
             // name + digits + ".DBF".
-            int tsNumber = int.Parse(tsNumberText);
-            int tsNumberIncremented = tsNumber + 1;
+            int tsNumberIncremented = int.Parse(tsNumberText) + 1;
 
             // The original width is kept, and widened by one on overflow: "DATA09.DBF" becomes
             // "DATA10.DBF", and "DATA99.DBF" becomes "DATA100.DBF".
@@ -150,8 +148,7 @@ namespace PortretUnlocker2 {
             string basePath = usersPath.Substring(0, idx);
             // The suffix "01" makes the file name fit the numbering that generateNextFilePath
             // expects when the tablespace is later extended.
-            string newTableSpaceFilePath = basePath + tableSpaceName + "01" + DBF_EXTENSION;
-            return newTableSpaceFilePath;
+            return basePath + tableSpaceName + "01" + DBF_EXTENSION;
         }
 
         private static string checkTableSpaceName(string tableSpaceName) {
