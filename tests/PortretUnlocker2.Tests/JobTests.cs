@@ -10,8 +10,8 @@ namespace PortretUnlocker2.Tests {
     using Xunit;
 
     /// <summary>
-    /// The jobs of ../shared/JOBS.md against the stand-in's sample database ORCL; a test that
-    /// changes it works on its own copy under a new alias.
+    /// The program's actions against the stand-in's sample database ORCL; a test that changes it
+    /// works on its own copy under a new alias.
     /// </summary>
     public class JobTests : IDisposable {
         private const string DIR = "C:\\ORACLE\\ORADATA\\ORCL\\";
